@@ -102,14 +102,14 @@ namespace cnapinet
                 // Timeout after 15 seconds
                 request.Timeout = 15000;
                 // Get response  
-                HttpWebResponse response = request.GetResponse() as HttpWebResponse;
+                using HttpWebResponse response = request.GetResponse() as HttpWebResponse;
 
                 if (request.HaveResponse)
                 {
                     if (response != null)
                     {
                         // Get the response stream  
-                        StreamReader reader = new StreamReader(response.GetResponseStream());
+                        using StreamReader reader = new StreamReader(response.GetResponseStream());
                           string wordFind = "";
                         if (key.Contains('/'))
                             wordFind = key.Split('/')[1];
@@ -186,14 +186,14 @@ namespace cnapinet
                 // Timeout after 15 seconds
                 request.Timeout = 15000;
                 // Get response  
-                HttpWebResponse response = request.GetResponse() as HttpWebResponse;
+                using HttpWebResponse response = request.GetResponse() as HttpWebResponse;
 
                 if (request.HaveResponse)
                 {
                     if (response != null)
                     {
                         // Get the response stream  
-                        StreamReader reader = new StreamReader(response.GetResponseStream());
+                        using StreamReader reader = new StreamReader(response.GetResponseStream());
                         string wordFind = "";
                         if (concept_name.Contains('/'))
                             wordFind = concept_name.Split('/')[1];
@@ -263,14 +263,14 @@ namespace cnapinet
                 // Timeout after 15 seconds
                 request.Timeout = 15000;
                 // Get response  
-                HttpWebResponse response = request.GetResponse() as HttpWebResponse;
+                using HttpWebResponse response = request.GetResponse() as HttpWebResponse;
 
                 if (request.HaveResponse)
                 {
                     if (response != null)
                     {
                         // Get the response stream  
-                        StreamReader reader = new StreamReader(response.GetResponseStream());
+                        using StreamReader reader = new StreamReader(response.GetResponseStream());
                         string wordFind = "";
                         if (surface_text.Contains('/'))
                             wordFind = surface_text.Split('/')[1];
@@ -308,10 +308,9 @@ namespace cnapinet
             
             if (concept.resource_uri != null)
             {
-                // resource_uri is expected to start with "/" because it is appended straight to
-                // SERVER_URL. The suffix goes through EscapeDataString as a whole, so its slashes
-                // and colon are percent-encoded.
-                string url = Common.SERVER_URL + concept.resource_uri + System.Uri.EscapeDataString("/surfaceforms/limit:") + System.Convert.ToString(limit) + "/query.json";
+                // resource_uri is expected to start and end with "/" because it is appended
+                // straight to SERVER_URL and the suffix follows it as it is.
+                string url = Common.SERVER_URL + concept.resource_uri + "surfaceforms/limit:" + System.Convert.ToString(limit) + "/query.json";
 
                 // Create the web request
                 HttpWebRequest request = WebRequest.Create(url) as HttpWebRequest;
@@ -322,14 +321,14 @@ namespace cnapinet
                 // Timeout after 15 seconds
                 request.Timeout = 15000;
                 // Get response  
-                HttpWebResponse response = request.GetResponse() as HttpWebResponse;
+                using HttpWebResponse response = request.GetResponse() as HttpWebResponse;
 
                 if (request.HaveResponse)
                 {
                     if (response != null)
                     {
                         // Get the response stream  
-                        StreamReader reader = new StreamReader(response.GetResponseStream());
+                        using StreamReader reader = new StreamReader(response.GetResponseStream());
                         string wordFind = "json";
                         // --- ConceptNet's json object has no obvious identifier for embedded array
                         // so, stub a tag to nest the json and parse it out afterwards with
@@ -395,14 +394,14 @@ namespace cnapinet
                 // Timeout after 15 seconds
                 request.Timeout = 15000;
                 // Get response  
-                HttpWebResponse response = request.GetResponse() as HttpWebResponse;
+                using HttpWebResponse response = request.GetResponse() as HttpWebResponse;
 
                 if (request.HaveResponse)
                 {
                     if (response != null)
                     {
                         // Get the response stream  
-                        StreamReader reader = new StreamReader(response.GetResponseStream());
+                        using StreamReader reader = new StreamReader(response.GetResponseStream());
                         k.LoadXml(reader.ReadToEnd());
                     }
                 }
@@ -490,14 +489,14 @@ namespace cnapinet
             // Timeout after 15 seconds
             request.Timeout = 15000;
             // Get response  
-            HttpWebResponse response = request.GetResponse() as HttpWebResponse;
+            using HttpWebResponse response = request.GetResponse() as HttpWebResponse;
 
             if (request.HaveResponse)
             {
                 if (response != null)
                 {
                     // Get the response stream  
-                    StreamReader reader = new StreamReader(response.GetResponseStream());
+                    using StreamReader reader = new StreamReader(response.GetResponseStream());
                         string wordFind = "json";
                         // --- ConceptNet's json object has no obvious identifier for embedded array
                         // so, stub a tag to nest the json and parse it out afterwards with

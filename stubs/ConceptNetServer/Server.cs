@@ -65,7 +65,7 @@ namespace ConceptNetServer
                         continue;
                     }
                     string path = context.Request.RawUrl.Split('?')[0];
-                    List<string> segments = Uri.UnescapeDataString(path).Split('/').Where(s => s != "").ToList();
+                    List<string> segments = path.Split('/').Select(Uri.UnescapeDataString).Where(s => s != "").ToList();
                     bool xml = segments.Count > 0 && segments[segments.Count - 1] == "query.xml";
                     if (segments.Count > 0 && (xml || segments[segments.Count - 1] == "query.json"))
                     {
