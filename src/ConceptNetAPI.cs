@@ -110,9 +110,6 @@ namespace cnapinet
                     {
                         // Get the response stream  
                         using StreamReader reader = new StreamReader(response.GetResponseStream());
-                          string wordFind = "";
-                        if (key.Contains('/'))
-                            wordFind = key.Split('/')[1];
 
                         // ConceptNet's json object has no obvious identifier for embedded array
                         // so, stub a tag to nest the json and parse it out afterwards with
@@ -151,9 +148,6 @@ namespace cnapinet
         /// </summary>
         public cn_concept lookup_concept_raw(cnapinet.LANG language, string concept_name)
         {
-           cn_concept new_concept = new cn_concept();
-           cn_concept new_concept_raw = new cn_concept();
-
            string url = "";
            cn_concept c = new cn_concept();
 
@@ -165,14 +159,12 @@ namespace cnapinet
                    urlParts.Add(Uri.EscapeDataString(s));
                }
 
-               new_concept_raw = new cn_concept();
                url = Common.API_URL + language + "/concept/" + (string.Join("/", urlParts.ToArray())) + Common.API_URL_SUFFIX_JSON;
            }
 
            else
            {
                url = Common.API_URL + language + "/concept/" + Uri.EscapeDataString(concept_name) + Common.API_URL_SUFFIX_JSON;
-               new_concept_raw = new cn_concept();
            }
 
             try
@@ -194,9 +186,6 @@ namespace cnapinet
                     {
                         // Get the response stream  
                         using StreamReader reader = new StreamReader(response.GetResponseStream());
-                        string wordFind = "";
-                        if (concept_name.Contains('/'))
-                            wordFind = concept_name.Split('/')[1];
                         // --- ConceptNet's json object has no obvious identifier for embedded array
                         // so, stub a tag to nest the json and parse it out afterwards with
                         // Linq
@@ -228,8 +217,6 @@ namespace cnapinet
         /// </summary>
         public SurfaceFormObj lookup_concept_from_surface(cnapinet.LANG language, string surface_text)
         {
-            SurfaceFormObj new_surfaceform_raw = new SurfaceFormObj();
-
             string url = "";
 
             SurfaceFormObj sfObject = new SurfaceFormObj();
@@ -242,14 +229,12 @@ namespace cnapinet
                     urlParts.Add(Uri.EscapeDataString(s));
                 }
 
-                new_surfaceform_raw = new SurfaceFormObj();
                 url = Common.API_URL + language + "/surface/" + (string.Join("/", urlParts.ToArray())) + Common.API_URL_SUFFIX_JSON;
             }
 
             else
             {
                 url = Common.API_URL + language + "/surface/" + Uri.EscapeDataString(surface_text) + Common.API_URL_SUFFIX_JSON;
-                new_surfaceform_raw = new SurfaceFormObj();
             }
 
             try
@@ -271,9 +256,6 @@ namespace cnapinet
                     {
                         // Get the response stream  
                         using StreamReader reader = new StreamReader(response.GetResponseStream());
-                        string wordFind = "";
-                        if (surface_text.Contains('/'))
-                            wordFind = surface_text.Split('/')[1];
                         // --- ConceptNet's json object has no obvious identifier for embedded array
                         // so, stub a tag to nest the json and parse it out afterwards with
                         // Linq
