@@ -406,9 +406,7 @@ namespace cnapinet
 
             Concept tempcon = new Concept(concept.text);
 
-            Concept pleaseconcept = (Concept)(concept);
-            
-            assertions = _refine_json(pleaseconcept, u);
+            assertions = _refine_json(concept, u);
 
             if (assertions != null)
             {
