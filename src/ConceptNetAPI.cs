@@ -311,18 +311,18 @@ namespace cnapinet
                     {
                         // Get the response stream  
                         using StreamReader reader = new StreamReader(response.GetResponseStream());
-                        string wordFind = "json";
+                        string wrapperTag = "json";
                         // --- ConceptNet's json object has no obvious identifier for embedded array
                         // so, stub a tag to nest the json and parse it out afterwards with
                         // Linq
-                        string stubJSON = "{" + wordFind + ": ";
+                        string stubJSON = "{" + wrapperTag + ": ";
 
                         stubJSON = stubJSON + reader.ReadToEnd();
                         stubJSON = stubJSON + "}";
                         JObject jObject = JObject.Parse(stubJSON);
                         SurfaceFormObj sObj;
 
-                        List<JToken> retrievedObjects = jObject[wordFind].Children().ToList();
+                        List<JToken> retrievedObjects = jObject[wrapperTag].Children().ToList();
                         foreach (JToken retrieved in retrievedObjects)
                         {
                             sObj = JsonConvert.DeserializeObject<SurfaceFormObj>(retrieved.ToString());
@@ -345,8 +345,8 @@ namespace cnapinet
         /// </summary>
         public XmlDocument lookup_xml(cnapinet.ReturnTYPE type,cnapinet.LANG language, string key)
         {
-            XmlDocument k = new XmlDocument();
-            k.XmlResolver = null;
+            XmlDocument xmlDoc = new XmlDocument();
+            xmlDoc.XmlResolver = null;
 
             string url = "";
 
@@ -384,7 +384,7 @@ namespace cnapinet
                     {
                         // Get the response stream  
                         using StreamReader reader = new StreamReader(response.GetResponseStream());
-                        k.LoadXml(reader.ReadToEnd());
+                        xmlDoc.LoadXml(reader.ReadToEnd());
                     }
                 }
             }
@@ -392,7 +392,7 @@ namespace cnapinet
             {
                 System.Console.WriteLine("cnapinet lookup_xml: [" + e.Message + "] Check for valid relationship key variable");
             }
-            return k;
+            return xmlDoc;
         }
 
         // traverse concept graph "around" current concept node
@@ -402,11 +402,11 @@ namespace cnapinet
             List<AssertionObj> assertions = new List<AssertionObj>();
             List<AssertionObj> filteredAssertions = new List<AssertionObj>();
 
-            string[] u = {"assertions", "limit:" + Convert.ToString(limit)} ;
+            string[] urlParts = {"assertions", "limit:" + Convert.ToString(limit)} ;
 
             Concept tempcon = new Concept(concept.text);
 
-            assertions = _refine_json(concept, u);
+            assertions = _refine_json(concept, urlParts);
 
             if (assertions != null)
             {
@@ -477,16 +477,16 @@ namespace cnapinet
                 {
                     // Get the response stream  
                     using StreamReader reader = new StreamReader(response.GetResponseStream());
-                        string wordFind = "json";
+                        string wrapperTag = "json";
                         // --- ConceptNet's json object has no obvious identifier for embedded array
                         // so, stub a tag to nest the json and parse it out afterwards with
                         // Linq
-                        string stubJSON = "{" + wordFind + ": ";
+                        string stubJSON = "{" + wrapperTag + ": ";
 
                         stubJSON = stubJSON + reader.ReadToEnd();
                         stubJSON = stubJSON + "}";
                         JObject jObject = JObject.Parse(stubJSON);
-                        List<JToken> Assertions_to_find = jObject[wordFind].Children().ToList();
+                        List<JToken> Assertions_to_find = jObject[wrapperTag].Children().ToList();
                        AssertionObj a;
 
 
